@@ -243,6 +243,8 @@ public class GameProgress : MonoBehaviour
         if (currDay == totalDays-1)
         {
             WinGame();
+            yield return new WaitUntil(()=>Input.GetKeyDown(KeyCode.Escape));
+            SceneManager.LoadScene("Menu");
         }
         else if (signaturesCollected >= signaturesNeededEachDay[currDay])
         {
