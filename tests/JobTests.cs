@@ -85,7 +85,7 @@ public class JobTests
         citizen.passion = Citizen.Passion.Tourism;
         TalkTo(citizen);
         Assert.StartsWith("tourism opener", Text("Opener"));
-        Assert.NotNull(GameObject.Find("Politics"));
+        Assert.NotEqual(new Vector3(-30, 0, 0), GameObject.Find("History").transform.localPosition);
     }
 
     [Fact]
@@ -209,12 +209,14 @@ public class JobTests
     {
         Load("Game");
         Transform protester = GameObject.Find("Protester").transform;
-        HashSet<float> heights = new HashSet<float>();
-        for (int i = 0; i < 100; i++)
+        float start = protester.position.z;
+        List<float> heights = new List<float>();
+        for (int i = 0; i < 150; i++)
         {
             Run("wait 0.02");
             heights.Add(protester.position.z);
         }
-        Assert.True(heights.Count > 1);
+        Assert.Equal(start + 0.01f, heights.Max(), 3);
+        Assert.Equal(start, heights.Min(), 3);
     }
 }

@@ -14,8 +14,10 @@ public static class Play
         Scenes.Register();
         SceneManager.LoadScene(scene);
         Engine.Frame();
-        // NearbyCitizensRecord keeps the first Game scene's player across loads; each test starts as a new run.
+        // NearbyCitizensRecord keeps the first Game scene's player across loads; each test starts as a new run,
+        // with a seed of its own so that it plays the same game every time.
         typeof(NearbyCitizensRecord).GetField("initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        Random.InitState(0);
         Engine.Frame();
     }
 

@@ -60,7 +60,7 @@ public class RuleTests
         Load("Game");
         Find<GameProgress>().currEvents = new List<WorldEvent> { worldEvent };
         Find<CitizenManager>().PlaceCitizens();
-        Assert.Equal(count, Citizens().Length);
+        Assert.Equal(count, Citizens().Select(c => c.transform.position).Distinct().Count());
     }
 
     [Fact]
