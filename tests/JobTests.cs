@@ -143,6 +143,7 @@ public class JobTests
         Load("Game");
         GameProgress progress = Find<GameProgress>();
         MethodInfo startNewEvent = typeof(GameProgress).GetMethod("StartNewEvent", BindingFlags.NonPublic | BindingFlags.Instance);
+        // Seeds whose first draw is Coffee, then Fog, then Stage fright.
         Random.InitState(14);
         startNewEvent.Invoke(progress, null);
         Assert.Equal(new[] { GameProgress.WorldEvent.Coffee }, progress.currEvents);
