@@ -36,15 +36,11 @@ public static class Program
         switch (words[0])
         {
             case "press":
-                Input.SetKey(Enum.Parse<KeyCode>(words[1], true), true);
-                Wait(0);
-                Input.SetKey(Enum.Parse<KeyCode>(words[1], true), false);
-                Wait(0);
-                break;
             case "hold":
-                Input.SetKey(Enum.Parse<KeyCode>(words[1], true), true);
-                Wait(float.Parse(words[2], CultureInfo.InvariantCulture));
-                Input.SetKey(Enum.Parse<KeyCode>(words[1], true), false);
+                KeyCode key = Enum.Parse<KeyCode>(words[1], true);
+                Input.SetKey(key, true);
+                Wait(words[0] == "hold" ? float.Parse(words[2], CultureInfo.InvariantCulture) : 0);
+                Input.SetKey(key, false);
                 Wait(0);
                 break;
             case "wait":

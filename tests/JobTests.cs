@@ -115,9 +115,9 @@ public class JobTests
         Assert.Equal(0.9f, fuse.fillAmount, 2);
         Find<GameProgress>().CollectSignatures(2);
         Assert.Equal(0.67f, GameObject.Find("Bar").GetComponent<Image>().fillAmount, 2);
-        Assert.False(GameObject.Find("Bomb").GetComponent<Animator>().GetBool("MilestoneComplete"));
+        Assert.Contains("MilestoneComplete=False", Engine.Render());
         Find<GameProgress>().CollectSignatures(1);
-        Assert.True(GameObject.Find("Bomb").GetComponent<Animator>().GetBool("MilestoneComplete"));
+        Assert.Contains("MilestoneComplete=True", Engine.Render());
         Run("wait 2");
         Assert.Equal(0.5f, fuse.fillAmount, 2);
     }

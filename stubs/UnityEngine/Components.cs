@@ -61,11 +61,6 @@ namespace UnityEngine
             parameters[name] = value;
         }
 
-        public bool GetBool(string name)
-        {
-            return parameters.TryGetValue(name, out object value) && (bool)value;
-        }
-
         public void SetInteger(string name, int value)
         {
             parameters[name] = value;
@@ -122,7 +117,6 @@ namespace TMPro
     public class TextMeshProUGUI : UnityEngine.Component
     {
         public string text = "";
-        public float fontSize = 8;
-        public float preferredHeight => text.Split('\n').Length * fontSize;
+        public float preferredHeight => text.Split('\n').Length * 8f;
     }
 }
