@@ -189,6 +189,14 @@ public class JobTests
         Assert.Equal(1f, Find<CanvasGroup>().alpha);
         Run("press Escape");
         Assert.Equal("Menu", Engine.sceneName);
+        // The last day's target counts too.
+        Load("Game");
+        for (int day = 0; day < 4; day++)
+        {
+            FinishDay(day == 0 ? 17 : 0);
+        }
+        Run("wait 21", "press Space");
+        Assert.Equal("OperaDestruction", Engine.sceneName);
     }
 
     [Fact]

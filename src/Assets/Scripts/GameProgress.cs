@@ -240,7 +240,7 @@ public class GameProgress : MonoBehaviour
 
         ResetPlayerPosition();
 
-        if (currDay == totalDays-1)
+        if (currDay == totalDays-1 && signaturesCollected >= signaturesNeededEachDay[currDay])
         {
             WinGame();
             yield return new WaitUntil(()=>Input.GetKeyDown(KeyCode.Escape));
