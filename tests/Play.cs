@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -14,9 +13,7 @@ public static class Play
         Scenes.Register();
         SceneManager.LoadScene(scene);
         Engine.Frame();
-        // NearbyCitizensRecord keeps the first Game scene's player across loads; each test starts as a new run,
-        // with a seed of its own so that it plays the same game every time.
-        typeof(NearbyCitizensRecord).GetField("initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        // Each test plays with a seed of its own, so that it plays the same game every time.
         Random.InitState(0);
         Engine.Frame();
     }

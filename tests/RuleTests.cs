@@ -33,6 +33,18 @@ public class RuleTests
         citizens[1].passion = Citizen.Passion.Politics;
         Run("wait 0.02", "press E");
         Assert.StartsWith("politics opener", Text("Opener"));
+        // A game started again from the menu measures from its own player.
+        PlayerPrefs.SetInt("SeenCutscene", 1);
+        Run("wait 21", "press Space", "wait 4", "press Escape", "click Play");
+        citizens = Citizens();
+        at = new Vector3(0.4f, 0, -0.5f);
+        Find<PlayerControl>().transform.position = at;
+        citizens[0].transform.position = at - new Vector3(0.1f, 0, 0);
+        citizens[0].passion = Citizen.Passion.Culture;
+        citizens[1].transform.position = at + new Vector3(0.05f, 0, 0);
+        citizens[1].passion = Citizen.Passion.Politics;
+        Run("wait 0.02", "press E");
+        Assert.StartsWith("politics opener", Text("Opener"));
     }
 
     [Fact]

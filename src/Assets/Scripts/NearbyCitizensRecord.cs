@@ -9,7 +9,7 @@ public static class NearbyCitizensRecord
 
     private static void Initialize()
     {
-        if (initialized)
+        if (initialized && player)
         {
             return;
         }
@@ -21,7 +21,7 @@ public static class NearbyCitizensRecord
 
     public static void AddCitizen(Citizen newCitizen)
     {
-        if (!initialized)
+        if (!initialized || !player)
         {
             Initialize();
         }
@@ -42,7 +42,7 @@ public static class NearbyCitizensRecord
 
     public static Citizen GetNearestCitizen()
     {
-        if (!initialized)
+        if (!initialized || !player)
         {
             Initialize();
         }
