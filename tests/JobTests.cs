@@ -163,6 +163,8 @@ public class JobTests
             seen.Add(history.localPosition);
         }
         Assert.True(seen.Distinct().Count() > 1);
+        Run("click History");
+        Assert.Contains(history.localPosition, new[] { new Vector3(-30, 0, 0), new Vector3(30, 0, 0), new Vector3(-30, -15, 0), new Vector3(30, -15, 0) });
     }
 
     [Fact]

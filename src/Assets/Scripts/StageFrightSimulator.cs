@@ -9,8 +9,9 @@ public class StageFrightSimulator : MonoBehaviour
 
 
     private bool shake;
+    private Vector3 startPos;
     
-    public void Shake() { StartCoroutine(Shake_Co()); }
+    public void Shake() { if (!shake) { StartCoroutine(Shake_Co()); } }
     private IEnumerator Shake_Co()
     {
         shake = true;
@@ -23,7 +24,7 @@ public class StageFrightSimulator : MonoBehaviour
         
         float startTime = Time.time;
 
-        Vector3 startPos = transform.localPosition;
+        startPos = transform.localPosition;
 
         while (shake) {
             float time = Time.time - startTime;
@@ -44,5 +45,5 @@ public class StageFrightSimulator : MonoBehaviour
         }
     }
 
-    public void EndShake() { shake = false; }
+    public void EndShake() { if (shake) { transform.localPosition = startPos; } shake = false; }
 }
