@@ -5,8 +5,8 @@ public class MenuControl : MonoBehaviour
 {
     private void Start()
     {
-        int heightMultiplier = Screen.width/160;
-        int widthMultiplier = Screen.height/144;
+        int widthMultiplier = Screen.width/160;
+        int heightMultiplier = Screen.height/144;
 
         int multiplier = Mathf.Min(heightMultiplier, widthMultiplier);
         Screen.SetResolution(160*multiplier, 144*multiplier, true);
