@@ -190,11 +190,11 @@ public class GameProgress : MonoBehaviour
         float progress;
         if (currDay == 0)
         {
-            progress = (float)signaturesCollected/(float)signaturesNeededEachDay[0];
+            progress = (float)signaturesCollected/signaturesNeededEachDay[0];
         }
         else
         {
-            progress = (float)(signaturesCollected-signaturesNeededEachDay[currDay-1])/(float)((float)signaturesNeededEachDay[currDay]-(float)signaturesNeededEachDay[currDay-1]);
+            progress = (float)(signaturesCollected-signaturesNeededEachDay[currDay-1])/(signaturesNeededEachDay[currDay]-signaturesNeededEachDay[currDay-1]);
         }
         progress = Mathf.Clamp(progress, 0f, 1f);
         barFill.fillAmount = progress;
