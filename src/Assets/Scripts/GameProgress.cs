@@ -219,7 +219,7 @@ public class GameProgress : MonoBehaviour
 
     private IEnumerator ShowTitle()
     {
-        titleText.text = "End of day " + (currDay+1) + " / 5";
+        titleText.text = "End of day " + (currDay+1) + " / " + totalDays;
         player.CanWalk = false;
         float startTime = Time.time;
         while (Time.time < startTime + titleFadeTime)
