@@ -121,10 +121,9 @@ public class PlayerControl : MonoBehaviour
 
     public void RecenterCamera()
     {
-        float rate = 0.01f;
-        float extraZ = 0.01f;
-        float x = Mathf.Round(transform.position.x / rate) * extraZ;
-        float z = Mathf.Round(transform.position.z / rate) * extraZ;
+        float pixelSize = 0.01f;
+        float x = Mathf.Round(transform.position.x / pixelSize) * pixelSize;
+        float z = Mathf.Round(transform.position.z / pixelSize) * pixelSize;
 
         playerSprite.transform.position = new Vector3(x, -z + 0.07f, z);
 
