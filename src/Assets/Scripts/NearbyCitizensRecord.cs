@@ -57,8 +57,8 @@ public static class NearbyCitizensRecord
 
         Citizen shortestCitizen = nearbyCitizens[0];
         Citizen votableCitizen = null;
-        float shortestDist = (float.MaxValue);
-        float votableDist = (float.MaxValue);
+        float shortestDist = float.MaxValue;
+        float votableDist = float.MaxValue;
         foreach (Citizen c in nearbyCitizens)
         {
             float distance = (c.transform.position-player.position).magnitude;
