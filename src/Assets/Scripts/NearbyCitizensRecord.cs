@@ -55,7 +55,7 @@ public static class NearbyCitizensRecord
             return nearbyCitizens[0];
         }
 
-        Citizen shortestCitizen = nearbyCitizens[0];
+        Citizen nearestCitizen = nearbyCitizens[0];
         Citizen votableCitizen = null;
         float shortestDist = float.MaxValue;
         float votableDist = float.MaxValue;
@@ -64,7 +64,7 @@ public static class NearbyCitizensRecord
             float distance = (c.transform.position-player.position).magnitude;
             if (distance < shortestDist)
             {
-                shortestCitizen = c;
+                nearestCitizen = c;
                 shortestDist = distance;
             }
             if (!c.alreadyVoted && distance < votableDist)
@@ -80,7 +80,7 @@ public static class NearbyCitizensRecord
         }
         else
         {
-            return shortestCitizen;
+            return nearestCitizen;
         }
     }
 }
